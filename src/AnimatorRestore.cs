@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class AnimatorRestore : BaseRestore
+{
+    private Animator m_Animator;                // A reference to the animator attached to the GameObject.
+
+    private AnimatorStateInfo m_AnimStateInfo;   // A reference to the current state of the animator.
+
+    private void Awake()
+    {
+        m_Animator = transform.GetComponent<Animator>();
+    }
+
+
+
+    public void OnEnable()
+    {
+        m_AnimStateInfo = m_Animator.GetCurrentAnimatorStateInfo(0);
+
+        m_Animator.Play(m_AnimStateInfo.shortNameHash, -1, 0);
+        Invoke("Restore", m_AnimStateInfo.length );
+    }
+}
