@@ -515,7 +515,7 @@ public class NetWorkManager : MonoBehaviour
                 {
                     Loading.Instance.SetShow(false, LoadingType.Circle);
 
-                    Ack_DataRestore rev_dataRestore = DataManager.Deserialize<Ack_DataRestore>(resJson);
+                    Ack_DataRestore rev_dataRestore = JsonReader.Deserialize<Ack_DataRestore>(resJson);
                     
 
                     if (rev_dataRestore.success == true && rev_dataRestore.detail != null )

@@ -1,0 +1,5 @@
+public enum LoadingType
+{
+    Circle,
+    Icon,
+}
