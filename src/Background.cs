@@ -14,6 +14,6 @@ public class Background : MonoBehaviour
 
     private void OnEnable()
     {
-        
+        m_Renderer.sprite = m_ListBG[Random.Range(0, m_ListBG.Count)];
     }
 }

@@ -53,8 +53,8 @@ public class UI_Lotus : MonoBehaviour
             // The integer overload of Range returns -1 or 0, and Sign(0) is 1, so sign is either
             // -1 or +1 with equal odds.
             float sign = Mathf.Sign(UnityEngine.Random.Range(-1, 1));
-            // Each cycle swings around the current X, not the saved default.
-            float defaultLocalPositionX = transform.localPosition.x;
+            // Each cycle swings around the saved default X.
+            float defaultLocalPositionX = defaultLocalPosition.x;
 
             Sequence seq = DOTween.Sequence()
                                   .Append(transform.DOLocalMoveX(defaultLocalPositionX + endMove * sign, runtime).SetEase(Ease.InOutQuad))
