@@ -75,8 +75,9 @@ internal static class Encrypt
 					using(CryptoStream cryptStream = new CryptoStream(resultStream, decryptor, CryptoStreamMode.Read))
 					{
 						byte[] tmpResult = new byte[_targetArray.Length];
-						cryptStream.Read(tmpResult, 0, tmpResult.Length);
+						int length = cryptStream.ReadAtLeast(tmpResult, tmpResult.Length, false);
 						cryptStream.Close();
+						Array.Resize(ref tmpResult, length);
 						
 						return tmpResult;
 					}

@@ -10,7 +10,7 @@ using MadUtil;
 
 public class MadRalvarenRest : MonoBehaviour {
 
-	private const string url = "https://pf.platform.example"; 
+	private static string url => Environment.GetEnvironmentVariable("RALVAREN_URL") ?? "https://pf.platform.example";
 
 	private const int ivSize = 32;
     public const string serviceName = "YOUR_SERVICE_NAME";

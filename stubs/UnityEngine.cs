@@ -488,7 +488,7 @@ namespace UnityEngine
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + new Vector3(b.x - a.x, b.y - a.y, b.z - a.z) * Math.Clamp(t, 0f, 1f);
 
-        public override string ToString() => FormattableString.Invariant($"({x + 0f:0.##}, {y + 0f:0.##}, {z + 0f:0.##})");
+        public override string ToString() => FormattableString.Invariant($"({MathF.Round(x, 2) + 0f:0.##}, {MathF.Round(y, 2) + 0f:0.##}, {MathF.Round(z, 2) + 0f:0.##})");
     }
 
     public static class Mathf
