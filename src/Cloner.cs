@@ -59,11 +59,6 @@ public class Cloner{
             foreach (FieldInfo field in fields) {
                 object fieldValue = field.GetValue(obj);
  
-                // Null fields are skipped, so the new instance keeps whatever its constructor set
-                // them to.
-                if (fieldValue == null)
-                    continue;
- 
                 field.SetValue(toret, Process(fieldValue));
             }
  

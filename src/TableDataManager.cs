@@ -298,7 +298,6 @@ public class TableDataManager : Singleton<TableDataManager>
     {
         try
         {
-            // A failure in this table logs the same message as the next two loaders.
             TextAsset texttable = Resources.Load($"Table/4_daily_reward", typeof(TextAsset)) as TextAsset;
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
@@ -330,7 +329,6 @@ public class TableDataManager : Singleton<TableDataManager>
     {
         try
         {
-            // Errors from this loader log the daily reward message.
             TextAsset texttable = Resources.Load($"Table/6_foodcar", typeof(TextAsset)) as TextAsset;
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
@@ -357,7 +355,7 @@ public class TableDataManager : Singleton<TableDataManager>
         }
         catch
         {
-            Debug.LogError("Load_DailyReward");
+            Debug.LogError("Load_FoodTruck");
         }
     }
     //☆ 미션 테이블
@@ -365,7 +363,6 @@ public class TableDataManager : Singleton<TableDataManager>
     {
         try
         {
-            // Errors from this loader also log the daily reward message.
             TextAsset texttable = Resources.Load($"Table/7_mission", typeof(TextAsset)) as TextAsset;
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
@@ -389,7 +386,7 @@ public class TableDataManager : Singleton<TableDataManager>
         }
         catch
         {
-            Debug.LogError("Load_DailyReward");
+            Debug.LogError("Load_MissionGold");
         }
     }
 
@@ -495,7 +492,6 @@ public class TableDataManager : Singleton<TableDataManager>
     {
         try
         {
-            // Errors from this loader log the cp message.
             TextAsset texttable = Resources.Load($"Table/11_freecoin", typeof(TextAsset)) as TextAsset;
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
@@ -521,7 +517,7 @@ public class TableDataManager : Singleton<TableDataManager>
         }
         catch
         {
-            Debug.LogError("Load_cp error");
+            Debug.LogError("Load_FreeCoinReward error");
         }
     }
 
@@ -530,7 +526,6 @@ public class TableDataManager : Singleton<TableDataManager>
     {
         try
         {
-            // Errors from this loader also log the cp message.
             TextAsset texttable = Resources.Load($"Table/12_specialitem", typeof(TextAsset)) as TextAsset;
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
@@ -555,7 +550,7 @@ public class TableDataManager : Singleton<TableDataManager>
         }
         catch
         {
-            Debug.LogError("Load_cp error");
+            Debug.LogError("Load_PackageItem error");
         }
     }
 }

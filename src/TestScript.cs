@@ -22,8 +22,9 @@ public class TestScript  {
     /// </summary>
     public static void Init()
     {
-        // WorkCnt and the timestamps are not reset here, so they carry over between runs.
+        // The timestamps are not reset here, so they carry over between runs.
         LoopCnt = 0;       
+        WorkCnt = 0;
         SetColorCnt = 0;
     }
 

@@ -69,6 +69,10 @@ public class StreamTokenizer : IEnumerable<Token> {
                 }
             }
         }
+
+        if (value.Length > 0) {
+            yield return new Token(TokenType.Value, value.ToString());
+        }
     }
 
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
