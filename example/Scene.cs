@@ -25,7 +25,7 @@ public class Scene
         return g;
     }
 
-    static T Sprite<T>(string name, GameObject parent, string spriteName) where T : UIWidget
+    static T Widget<T>(string name, GameObject parent, string spriteName) where T : UIWidget
     {
         T widget = Child(name, parent).AddComponent<T>();
         if (widget is UISprite sprite)
@@ -62,17 +62,17 @@ public class Scene
         GameObject gate = Child("Gateway", prefabs);
         gate.AddComponent<UISprite>();
         gate.AddComponent<gateway>();
-        Sprite<UILabel>("NeedStar", gate, null);
+        Widget<UILabel>("NeedStar", gate, null);
         GameObject box = Child("GoldBox", prefabs);
         box.AddComponent<UISprite>().spriteName = "goldbox_close";
         box.AddComponent<Animator>().states = new[] {
             new AnimatorState { name = "BOX_IDLE" },
             new AnimatorState { name = "BOX_OPEN", length = 0.5f, condition = "BOX_OPEN", endEvent = "ChangeGoldBox" } };
         box.AddComponent<GoldBox>();
-        UISprite openBox = Sprite<UISprite>("GoldBoxOpen", prefabs, "goldbox_open");
+        UISprite openBox = Widget<UISprite>("GoldBoxOpen", prefabs, "goldbox_open");
 
         GameObject worldMap = Root("WorldMap");
-        worldMap.AddComponent<UI_WorldMap>().lb_Gold = Sprite<UILabel>("Gold", worldMap, null);
+        worldMap.AddComponent<UI_WorldMap>().lb_Gold = Widget<UILabel>("Gold", worldMap, null);
         GameObject stages = Child("Stages", worldMap);
         stages.AddComponent<UIPanel>();
         StageItemManager map = stages.AddComponent<StageItemManager>();
@@ -85,14 +85,14 @@ public class Scene
             StageItem item = map.stageItems[i] = g.AddComponent<StageItem>();
             item.stagePart = i / 3;
             item.theme = 1 + i / 3;
-            item.BG = Sprite<UISprite>("BG", g, "stage_bg_" + item.theme);
-            item.stageNumberLabel = Sprite<UILabel>("Number", g, null);
+            item.BG = Widget<UISprite>("BG", g, "stage_bg_" + item.theme);
+            item.stageNumberLabel = Widget<UILabel>("Number", g, null);
             item.star = new UISprite[3];
             item.starbg = new UISprite[3];
             for (int s = 0; s < 3; s++)
             {
-                item.starbg[s] = Sprite<UISprite>("StarBG" + (s + 1), g, "star_empty");
-                item.star[s] = Sprite<UISprite>("Star" + (s + 1), g, "star");
+                item.starbg[s] = Widget<UISprite>("StarBG" + (s + 1), g, "star_empty");
+                item.star[s] = Widget<UISprite>("Star" + (s + 1), g, "star");
                 item.starbg[s].gameObject.SetActive(false);
                 item.star[s].gameObject.SetActive(false);
             }
@@ -102,23 +102,23 @@ public class Scene
         }
 
         GameObject carPort = Root("CarPort");
-        carPort.AddComponent<CarPortManager>().m_FoodTruck = Sprite<UISprite>("Truck", carPort, "foodtruck_0");
+        carPort.AddComponent<CarPortManager>().m_FoodTruck = Widget<UISprite>("Truck", carPort, "foodtruck_0");
 
         GameObject popups = Root("Popups");
         Popup_Manager popupManager = popups.AddComponent<Popup_Manager>();
         popupManager.popup_list = new GameObject[34];
         GameObject option = popupManager.popup_list[1] = Child("OptionPop", popups);
-        option.AddComponent<OptionPop>().lb_InputField = Sprite<UILabel>("Input", option, null);
+        option.AddComponent<OptionPop>().lb_InputField = Widget<UILabel>("Input", option, null);
         GameObject notice = popupManager.popup_list[33] = Child("NoticePop", popups);
-        notice.AddComponent<NoticePop>().lb_Notice = Sprite<UILabel>("Text", notice, null);
+        notice.AddComponent<NoticePop>().lb_Notice = Widget<UILabel>("Text", notice, null);
         option.SetActive(false);
         notice.SetActive(false);
 
         GameObject loadingObject = Root("Loading");
         Loading loading = loadingObject.AddComponent<Loading>();
         loading.root = Child("Root", loadingObject);
-        loading.loading1 = Sprite<UISprite>("Circle", loading.root, "loading_circle").gameObject;
-        loading.loading2 = Sprite<UISprite>("Icon", loading.root, "loading_icon").gameObject;
+        loading.loading1 = Widget<UISprite>("Circle", loading.root, "loading_circle").gameObject;
+        loading.loading2 = Widget<UISprite>("Icon", loading.root, "loading_icon").gameObject;
 
         GameObject pool = Root("Pool");
         pool.AddComponent<ObjectPool>();

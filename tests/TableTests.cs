@@ -10,23 +10,12 @@ public class TableTests
     [Fact]
     public void AllTwelveTablesLoadAndTextComesInTheChosenLanguage()
     {
-        PlayerLoop.Clear();
         var errors = new List<string>();
         Application.LogCallback log = (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
         Application.logMessageReceived += log;
+        // The game's start loads every table.
+        Scene.Build();
         TableDataManager table = Singleton<TableDataManager>.Instance;
-        table.Load_LocalizingTable();
-        table.Load_GateWay();
-        table.Load_GoldBox();
-        table.Load_Shop();
-        table.Load_DailyReward();
-        table.Load_FoodTruck();
-        table.Load_MissionGold();
-        table.Load_BuyGold();
-        table.Load_Achivement();
-        table.Load_Cp();
-        table.Load_FreeCoinReward();
-        table.Load_PackageItem();
         Application.logMessageReceived -= log;
 
         Assert.Empty(errors);
