@@ -8,7 +8,7 @@ using Xunit;
 
 public class HelperTests
 {
-    static List<string> Logs(Action run)
+    internal static List<string> Logs(Action run)
     {
         var logs = new List<string>();
         Application.LogCallback log = (text, stack, type) => logs.Add(text);

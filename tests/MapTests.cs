@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -105,7 +104,7 @@ public class MapTests
         Assert.Equal(5, box.GetComponent<UISprite>().depth);
         Assert.False(game.m_isTouch);
         Assert.Equal(200, game.m_GameData.MyGold);
-        Assert.Equal(Convert.ToBase64String(Encrypt.EncryptByteArray(Encoding.UTF8.GetBytes("200"))), PlayerPrefs.GetString("MyGold"));
+        Assert.Equal(NetworkTests.Saved(200), PlayerPrefs.GetString("MyGold"));
 
         PlayerLoop.Run(0.5f);
         Assert.True(box == null);

@@ -43,7 +43,7 @@ public class NetworkTests
         game = GameManager.Instance;
     }
 
-    static string Saved(int value) => Convert.ToBase64String(Encrypt.EncryptByteArray(Encoding.UTF8.GetBytes(value.ToString())));
+    internal static string Saved(int value) => Convert.ToBase64String(Encrypt.EncryptByteArray(Encoding.UTF8.GetBytes(value.ToString())));
 
     static string Popup(int index) => Popup_Manager.INSTANCE.popup_list[index].activeSelf
         ? Popup_Manager.INSTANCE.popup_list[index].GetComponentInChildren<UILabel>().text : null;
@@ -166,12 +166,11 @@ public class NetworkTests
     public void WithNoServerACallLogsTheErrorAndHidesTheLoading()
     {
         Environment.SetEnvironmentVariable("RALVAREN_URL", "http://127.0.0.1:" + FreePort() + "/");
-        var logs = new List<string>();
-        Application.LogCallback log = (text, stack, type) => logs.Add(text);
-        Application.logMessageReceived += log;
-        scene.Do("loading circle");
-        scene.Do("mail");
-        Application.logMessageReceived -= log;
+        List<string> logs = HelperTests.Logs(() =>
+        {
+            scene.Do("loading circle");
+            scene.Do("mail");
+        });
 
         Assert.Equal(new[] { "서버나 인터넷에 문제가 있습니다." }, logs);
         Assert.False(Loading.Instance.root.activeSelf);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -10,15 +9,9 @@ public class TableTests
     [Fact]
     public void AllTwelveTablesLoadAndTextComesInTheChosenLanguage()
     {
-        var errors = new List<string>();
-        Application.LogCallback log = (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
-        Application.logMessageReceived += log;
-        // The game's start loads every table.
-        Scene.Build();
+        // The game's start loads every table, with nothing logged.
+        Assert.Empty(HelperTests.Logs(() => Scene.Build()));
         TableDataManager table = Singleton<TableDataManager>.Instance;
-        Application.logMessageReceived -= log;
-
-        Assert.Empty(errors);
         Assert.Equal(new[] { 7, 1, 3, 2, 3, 3, 2, 2, 2, 2, 2, 2 }, new[] {
             table.m_LocalizingData.Count, table.m_GateWay.Count, table.m_GoldBoxStage.Count, table.m_ShopList.Count,
             table.m_DailyReward.Count, table.m_Foodtruck.Count, table.m_missiongold.Count, table.m_buyprice.Count,
