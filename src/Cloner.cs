@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 
  
 /// <summary>
-/// Copies an object graph by reflection, field by field, including private fields.
+/// Copies an object graph by reflection, field by field, including private fields. An object
+/// reached twice, as through a back-reference, is copied once.
 /// </summary>
 public class Cloner{
  
@@ -18,10 +20,10 @@ public class Cloner{
         if (obj == null)
             throw new ArgumentNullException("Object cannot be null");
  
-        return (T)Process(obj);
+        return (T)Process(obj, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
     }
  
-    static object Process(object obj) {
+    static object Process(object obj, Dictionary<object, object> copies) {
         if (obj == null)
             return null;
  
@@ -33,13 +35,17 @@ public class Cloner{
         if (type.IsValueType || type == typeof(string)) {
             return obj;
         }
+        else if (copies.TryGetValue(obj, out object copy)) {
+            return copy;
+        }
         else if (type.IsArray) {
             Type elementType = type.GetElementType();
             var array = obj as Array;
             Array copied = Array.CreateInstance(elementType, array.Length);
+            copies[obj] = copied;
  
             for (int i = 0; i < array.Length; i++) {
-                copied.SetValue(Process(array.GetValue(i)), i);
+                copied.SetValue(Process(array.GetValue(i), copies), i);
             }
  
             // Each element is copied through Process, so the new array holds deep copies of its
@@ -51,15 +57,18 @@ public class Cloner{
             // Needs a public parameterless constructor; a type without one makes CreateInstance
             // throw.
             object toret = Activator.CreateInstance(obj.GetType());
+            copies[obj] = toret;
  
-            // Only fields declared on or visible to the runtime type are walked, and properties
-            // are set only through their backing fields.
-            FieldInfo[] fields = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | 
-                                          BindingFlags.Instance);
-            foreach (FieldInfo field in fields) {
-                object fieldValue = field.GetValue(obj);
+            // The fields of the runtime type and of each base type, their private ones included, are
+            // walked, and properties are set only through their backing fields.
+            for (Type declaring = type; declaring != null; declaring = declaring.BaseType) {
+                FieldInfo[] fields = declaring.GetFields(BindingFlags.Public | BindingFlags.NonPublic | 
+                                              BindingFlags.Instance | BindingFlags.DeclaredOnly);
+                foreach (FieldInfo field in fields) {
+                    object fieldValue = field.GetValue(obj);
  
-                field.SetValue(toret, Process(fieldValue));
+                    field.SetValue(toret, Process(fieldValue, copies));
+                }
             }
  
             return toret;

@@ -144,7 +144,7 @@ internal static class Encrypt
 
         byte[] PlainText = new byte[EncryptedData.Length];
 
-        int DecryptedCount = cryptoStream.Read(PlainText, 0, PlainText.Length);
+        int DecryptedCount = cryptoStream.ReadAtLeast(PlainText, PlainText.Length, false);
 
         memoryStream.Close();
 

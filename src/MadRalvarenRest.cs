@@ -131,6 +131,8 @@ public class MadRalvarenRest : MonoBehaviour {
 		catch(Exception ex) {
 			Loading.Instance.SetShow(false, LoadingType.Circle);
             Debug.Log("서버나 인터넷에 문제가 있습니다.");
+			if ( OnRalvarenResponse != null )
+				OnRalvarenResponse( id, "request error : " + ex.Message ); // fail
 		}
 	}
  	

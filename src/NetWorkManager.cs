@@ -181,6 +181,7 @@ public class NetWorkManager : MonoBehaviour
     public void requestGetMailList()
     {
         MadRalvarenRest http = MadRalvarenRest.Instance;
+        http.OnRalvarenResponse -= new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
         http.OnRalvarenResponse += new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
 
         MailList req = new MailList();
@@ -195,6 +196,7 @@ public class NetWorkManager : MonoBehaviour
     public void requestDeleteMail(string delmailid)
     {
         MadRalvarenRest http = MadRalvarenRest.Instance;
+        http.OnRalvarenResponse -= new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
         http.OnRalvarenResponse += new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
 
         Del_Mail req = new Del_Mail();
@@ -207,6 +209,7 @@ public class NetWorkManager : MonoBehaviour
     public void requestSendMail()
     {
         MadRalvarenRest http = MadRalvarenRest.Instance;
+        http.OnRalvarenResponse -= new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
         http.OnRalvarenResponse += new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
 
         Send_MailList req = new Send_MailList();
@@ -228,6 +231,7 @@ public class NetWorkManager : MonoBehaviour
 
 	public void requestGetCurrentTime()
 	{
+		MadRalvarenRest.Instance.OnRalvarenResponse -= new MadRalvarenRest.MadRalvarenRestDelegate(onResult);
 		MadRalvarenRest.Instance.OnRalvarenResponse += new MadRalvarenRest.MadRalvarenRestDelegate(onResult);
 
 		_requestId = 1234;
@@ -237,7 +241,7 @@ public class NetWorkManager : MonoBehaviour
 
 	public void onResult(int id, string resJson)
 	{
-		if (id != _requestId)
+		if (id != _requestId || resJson.StartsWith("request error"))
 		{
 			return;
 		}
@@ -295,6 +299,10 @@ public class NetWorkManager : MonoBehaviour
             SecurityPlayerPrefs.SetInt("HotTimeHour1", 0);
             SecurityPlayerPrefs.SetInt("HotTimeHour2", 0);
             SecurityPlayerPrefs.SetInt("HotTimeHour3", 0);
+            GameManager.Instance.m_GameData.HotTimeDay = nDay;
+            GameManager.Instance.m_GameData.HotTimeHour1 = false;
+            GameManager.Instance.m_GameData.HotTimeHour2 = false;
+            GameManager.Instance.m_GameData.HotTimeHour3 = false;
             if ( 3 <= nHour && nHour < 5 )
             {
                 if ( !GameManager.Instance.m_GameData.HotTimeHour1 )
@@ -336,6 +344,7 @@ public class NetWorkManager : MonoBehaviour
 	public void Req_getGooglePayLoad(int itemId, int price)
     {
         MadRalvarenRest http = MadRalvarenRest.Instance;
+        http.OnRalvarenResponse -= new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
         http.OnRalvarenResponse += new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
 
         Req_DevPayLoad req = new Req_DevPayLoad();
@@ -351,6 +360,7 @@ public class NetWorkManager : MonoBehaviour
     public void Req_verifyGooglePayLoad(string receipt )
     {
         MadRalvarenRest http = MadRalvarenRest.Instance;
+        http.OnRalvarenResponse -= new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
         http.OnRalvarenResponse += new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
 
         //Req_Receipte 구조체가 이중으로 encode 되어있으므로 첫번째 decode
@@ -367,6 +377,7 @@ public class NetWorkManager : MonoBehaviour
     public void Req_verifyiOSPurchase(string receipt , int price)
     {
         MadRalvarenRest http = MadRalvarenRest.Instance;
+        http.OnRalvarenResponse -= new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
         http.OnRalvarenResponse += new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
 
         //Req_Receipte 구조체가 이중으로 encode 되어있으므로 decode
@@ -384,6 +395,7 @@ public class NetWorkManager : MonoBehaviour
     public void Req_confirmCoupon( string coupon )
     {
         MadRalvarenRest http = MadRalvarenRest.Instance;
+        http.OnRalvarenResponse -= new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
         http.OnRalvarenResponse += new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
 
         Req_Coupon req = new Req_Coupon();
@@ -399,6 +411,7 @@ public class NetWorkManager : MonoBehaviour
     public void Req_userDataBackup( string data )
     {
         MadRalvarenRest http = MadRalvarenRest.Instance;
+        http.OnRalvarenResponse -= new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
         http.OnRalvarenResponse += new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
 
         Req_DataBackup req = new Req_DataBackup();
@@ -413,6 +426,7 @@ public class NetWorkManager : MonoBehaviour
     public void Req_userDataRestore( string uuid )
     {
         MadRalvarenRest http = MadRalvarenRest.Instance;
+        http.OnRalvarenResponse -= new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
         http.OnRalvarenResponse += new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
 
         Req_DataRestore req = new Req_DataRestore();
@@ -432,7 +446,8 @@ public class NetWorkManager : MonoBehaviour
         MadRalvarenRest http = MadRalvarenRest.Instance;
         http.OnRalvarenResponse -= new MadRalvarenRest.MadRalvarenRestDelegate(Ack_Result);
 
-        _requestId = -1;
+        if (resJson.StartsWith("request error"))
+            return;
 
         switch ((Req_Type)id)
         {

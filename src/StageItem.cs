@@ -233,7 +233,7 @@ public class StageItem : MonoBehaviour {
 
     public void ChangeGoldBox()
     {
-        closeGoldBox.gameObject.SetActive(false);       
-        openGoldBox.gameObject.SetActive(true);
+        cgoldbox.gameObject.SetActive(false);       
+        ogoldbox.gameObject.SetActive(true);
     }
 }

@@ -30,20 +30,27 @@ public class HelperTests
     {
         public string label = "made by the constructor";
         public Node child;
+        public Node parent;
+        public int Depth { get; set; }
         public List<Node> list = new List<Node>();
         public int[] numbers;
     }
 
+    class Leaf : Node { }
+
     [Fact]
     public void DeepCopyCopiesTheWholeGraphAndKeepsNulls()
     {
-        var original = new Node { label = null, child = new Node(), numbers = new[] { 1, 2 } };
+        var original = new Node { label = null, child = new Leaf { Depth = 2 }, numbers = new[] { 1, 2 } };
+        original.child.parent = original;
         original.list.Add(new Node { label = "in list" });
 
         Node copy = Cloner.DeepCopy(original);
         Assert.Null(copy.label);
         Assert.Null(copy.child.child);
         Assert.NotSame(original.child, copy.child);
+        Assert.Same(copy, copy.child.parent);
+        Assert.Equal(2, copy.child.Depth);
         Assert.NotSame(original.list, copy.list);
         Assert.NotSame(original.list[0], copy.list[0]);
         Assert.Equal("in list", copy.list[0].label);

@@ -84,6 +84,10 @@ public class NetworkTests
         Assert.True(game.dailyrewardchk);
         Assert.True(game.m_GameData.HotTimeHour1);
         Assert.Equal((Saved(8), Saved(0)), (PlayerPrefs.GetString("HotTimeDay"), PlayerPrefs.GetString("HotTimeHour2")));
+        server.Clock = () => new DateTime(2026, 5, 8, 12, 30, 0);
+        scene.Do("time");
+        Assert.True(game.dailyrewardchk);
+        Assert.Equal(8, game.m_GameData.HotTimeDay);
     }
 
     [Fact]
@@ -174,6 +178,24 @@ public class NetworkTests
 
         Assert.Equal(new[] { "서버나 인터넷에 문제가 있습니다." }, logs);
         Assert.False(Loading.Instance.root.activeSelf);
+        Assert.Contains("reply getMailList: request error : ", scene.Do("mail"));
         Assert.Contains("touch True", scene.Do("select 1"));
+    }
+
+    [Fact]
+    public void ACallThatFailsBeforeItsReplyLeavesNoHandlerToTakeTheNextReply()
+    {
+        Native_Brige.SetUUID("user2");
+        scene.Do("sendmail");
+        Native_Brige.SetUUID("user1");
+        Assert.ThrowsAny<Exception>(() => scene.Do("verify not-a-receipt"));
+        scene.Do("mail");
+        Assert.Equal(100000, game.m_GameData.MyGold);
+
+        Assert.ThrowsAny<Exception>(() => scene.Do("verify not-a-receipt"));
+        server.Clock = () => new DateTime(2026, 5, 7, 11, 0, 0);
+        game.m_GameData.HotTimeDay = 7;
+        scene.Do("time");
+        Assert.True(game.dailyrewardchk);
     }
 }
