@@ -67,7 +67,7 @@ public class StageItem : MonoBehaviour {
 
     public void StageSelect()
     {
-        StageItemManager.Instance.laststageitemhck();
+        StageItemManager.Instance.laststageitemchk();
 
         // A pending newstageclear blocks every selection unless laststagechk clears it first.
         if (StageItemManager.Instance.laststagechk)
@@ -150,15 +150,15 @@ public class StageItem : MonoBehaviour {
         // Only stars above the previous best are revealed, one every 0.3s with a sound. With a
         // best of 1 and a new 3, stars 1 and 2 appear over 0.6s. A lower result keeps the best and
         // reveals nothing.
-        int beforestart = m_MaxStar;
+        int beforestar = m_MaxStar;
         if (m_MaxStar < m_nowStar)
         {
             m_MaxStar = m_nowStar;
         }
-        while (beforestart < m_MaxStar)
+        while (beforestar < m_MaxStar)
         {
-            star[beforestart].gameObject.SetActive(true);
-            beforestart++;
+            star[beforestar].gameObject.SetActive(true);
+            beforestar++;
             Singleton<SoundManager>.Instance.PlayEffect("star_c", false, 1f);
 
             yield return new WaitForSeconds(0.3f);
@@ -175,7 +175,7 @@ public class StageItem : MonoBehaviour {
 
     public void GateWaySetting(int index)
     {
-        GameObject Gate= (GameObject)Instantiate(GateWay);
+        GameObject Gate= Instantiate(GateWay);
 
         Gate.transform.parent = transform;
         Gate.transform.localPosition = Vector3.zero;
@@ -183,15 +183,15 @@ public class StageItem : MonoBehaviour {
 
         Gate.GetComponent<gateway>().gatewaybgsetting(index);
 
-        Gate.gameObject.SetActive(true);
+        Gate.SetActive(true);
        
     }
    
 
     public void GoldBoxSetting()
     {
-        cgoldbox = (GoldBox)Instantiate(closeGoldBox);
-        ogoldbox=(UISprite)Instantiate(openGoldBox);
+        cgoldbox = Instantiate(closeGoldBox);
+        ogoldbox=Instantiate(openGoldBox);
 
         // The closed copy holds its own open copy so that GoldBox.ChangeGoldBox can swap the two.
         cgoldbox.OpenGoldBox = ogoldbox;

@@ -55,7 +55,7 @@ public class StageItemManager : Singleton<StageItemManager>
         }
     }
 
-    public void laststageitemhck()
+    public void laststageitemchk()
     {
         laststagechk = TotalnowStage >= stageItems.Length - 1;
     }

@@ -72,7 +72,7 @@ public class MapTests
         Assert.False(map.stageclickchk);
         Assert.True(map.part.All(p => !p.activeSelf));
 
-        // On the map's last stage, laststageitemhck clears a pending newstageclear.
+        // On the map's last stage, laststageitemchk clears a pending newstageclear.
         game.m_GameData.StageStar = new List<int> { 1, 1, 1, 1, 1 };
         map.Init();
         game.newstageclear = true;
