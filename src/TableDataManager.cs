@@ -74,19 +74,19 @@ public class TableDataManager : Singleton<TableDataManager>
     public void Load_LocalizingTable()
     {
         // Records the last row tried, so the error log shows which row failed.
-        int testnull = 0;
+        int rowIndex = 0;
         try
         {
             // A missing asset leaves texttable null; the exception lands in the catch, and only
             // the error is logged.
-            TextAsset texttable = Resources.Load($"Table/Text", typeof(TextAsset)) as TextAsset;
+            TextAsset texttable = Resources.Load("Table/Text", typeof(TextAsset)) as TextAsset;
             // Lines are split only on \n, so a \r from CRLF files stays at the end of the last
             // column, which is fr here.
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
             for (int ii = 0; ii < lines.Length;  ii++)
             {
-                testnull = ii;
+                rowIndex = ii;
                 // Loading stops at the first empty line, so rows after a blank line are never
                 // read.
                 if (lines[ii] == string.Empty)
@@ -118,7 +118,7 @@ public class TableDataManager : Singleton<TableDataManager>
         }
         catch
         {
-            Debug.LogError("Error :" + testnull + "  Load_LocalizingTable");
+            Debug.LogError("Error :" + rowIndex + "  Load_LocalizingTable");
         }
     }
 
@@ -200,7 +200,7 @@ public class TableDataManager : Singleton<TableDataManager>
         {
             // Same format as the text table: | columns, \n rows, stop at the first empty line, and
             // on error keep the rows parsed so far.
-            TextAsset texttable = Resources.Load($"Table/1_gateway", typeof(TextAsset)) as TextAsset;
+            TextAsset texttable = Resources.Load("Table/1_gateway", typeof(TextAsset)) as TextAsset;
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
             for (int ii = 0; ii < lines.Length; ii++)
@@ -211,16 +211,16 @@ public class TableDataManager : Singleton<TableDataManager>
                 }
 
                 string[] column = lines[ii].Split(new char[] { '|' });
-                GateWay adtinfo = new GateWay();
+                GateWay row = new GateWay();
                 int i = 0;
                 // Every column here must be an integer; int.Parse throws on a trailing \r or on
                 // spaces, which ends the load at that row.
-                adtinfo.index = int.Parse(column[i]); i++;
-                adtinfo.stage = int.Parse(column[i]); i++;
-                adtinfo.needstar = int.Parse(column[i]); i++;
-                adtinfo.theme = int.Parse(column[i]); i++;
+                row.index = int.Parse(column[i]); i++;
+                row.stage = int.Parse(column[i]); i++;
+                row.needstar = int.Parse(column[i]); i++;
+                row.theme = int.Parse(column[i]); i++;
 
-                m_GateWay.Add(adtinfo);
+                m_GateWay.Add(row);
             }
         }
         catch
@@ -235,7 +235,7 @@ public class TableDataManager : Singleton<TableDataManager>
         {
             // Rows are read in file order; nothing here sorts them or checks for duplicate
             // indexes.
-            TextAsset texttable = Resources.Load($"Table/2_goldbox", typeof(TextAsset)) as TextAsset;
+            TextAsset texttable = Resources.Load("Table/2_goldbox", typeof(TextAsset)) as TextAsset;
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
             for (int ii = 0; ii < lines.Length; ii++)
@@ -246,13 +246,13 @@ public class TableDataManager : Singleton<TableDataManager>
                 }
 
                 string[] column = lines[ii].Split(new char[] { '|' });
-                GoldBoxStage adtinfo = new GoldBoxStage();
+                GoldBoxStage row = new GoldBoxStage();
                 int i = 0;
-                adtinfo.index = int.Parse(column[i]); i++;
-                adtinfo.stage = int.Parse(column[i]); i++;
-                adtinfo.gold = int.Parse(column[i]); i++;
+                row.index = int.Parse(column[i]); i++;
+                row.stage = int.Parse(column[i]); i++;
+                row.gold = int.Parse(column[i]); i++;
           
-                m_GoldBoxStage.Add(adtinfo);
+                m_GoldBoxStage.Add(row);
             }
         }
         catch
@@ -265,7 +265,7 @@ public class TableDataManager : Singleton<TableDataManager>
     {
         try
         {
-            TextAsset texttable = Resources.Load($"Table/5_store", typeof(TextAsset)) as TextAsset;
+            TextAsset texttable = Resources.Load("Table/5_store", typeof(TextAsset)) as TextAsset;
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
             for (int ii = 0; ii < lines.Length; ii++)
@@ -276,16 +276,16 @@ public class TableDataManager : Singleton<TableDataManager>
                 }
 
                 string[] column = lines[ii].Split(new char[] { '|' });
-                ShopList adtinfo = new ShopList();
+                ShopList row = new ShopList();
                 int i = 0;
-                adtinfo.index = int.Parse(column[i]); i++;
-                adtinfo.saletype = int.Parse(column[i]); i++;
+                row.index = int.Parse(column[i]); i++;
+                row.saletype = int.Parse(column[i]); i++;
                 // price stays a string, so any text is accepted in this column.
-                adtinfo.price = column[i]; i++;
-                adtinfo.gold = int.Parse(column[i]); i++;
-                adtinfo.salegold = int.Parse(column[i]); i++;
+                row.price = column[i]; i++;
+                row.gold = int.Parse(column[i]); i++;
+                row.salegold = int.Parse(column[i]); i++;
 
-                m_ShopList.Add(adtinfo);
+                m_ShopList.Add(row);
             }
         }
         catch
@@ -298,7 +298,7 @@ public class TableDataManager : Singleton<TableDataManager>
     {
         try
         {
-            TextAsset texttable = Resources.Load($"Table/4_daily_reward", typeof(TextAsset)) as TextAsset;
+            TextAsset texttable = Resources.Load("Table/4_daily_reward", typeof(TextAsset)) as TextAsset;
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
             for (int ii = 0; ii < lines.Length; ii++)
@@ -309,14 +309,14 @@ public class TableDataManager : Singleton<TableDataManager>
                 }
 
                 string[] column = lines[ii].Split(new char[] { '|' });
-                DailyReward adtinfo = new DailyReward();
+                DailyReward row = new DailyReward();
                 int i = 0;
-                adtinfo.index = int.Parse(column[i]); i++;
-                adtinfo.type = int.Parse(column[i]); i++;
-                adtinfo.reward1 = int.Parse(column[i]); i++;
-                adtinfo.reward2 = int.Parse(column[i]); i++;
+                row.index = int.Parse(column[i]); i++;
+                row.type = int.Parse(column[i]); i++;
+                row.reward1 = int.Parse(column[i]); i++;
+                row.reward2 = int.Parse(column[i]); i++;
 
-                m_DailyReward.Add(adtinfo);
+                m_DailyReward.Add(row);
             }
         }
         catch
@@ -329,7 +329,7 @@ public class TableDataManager : Singleton<TableDataManager>
     {
         try
         {
-            TextAsset texttable = Resources.Load($"Table/6_foodcar", typeof(TextAsset)) as TextAsset;
+            TextAsset texttable = Resources.Load("Table/6_foodcar", typeof(TextAsset)) as TextAsset;
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
             for (int ii = 0; ii < lines.Length; ii++)
@@ -340,17 +340,17 @@ public class TableDataManager : Singleton<TableDataManager>
                 }
 
                 string[] column = lines[ii].Split(new char[] { '|' });
-                FoodTruckinfo adtinfo = new FoodTruckinfo();
+                FoodTruckinfo row = new FoodTruckinfo();
                 int i = 0;
-                adtinfo.index = int.Parse(column[i]); i++;
-                adtinfo.grade = int.Parse(column[i]); i++;
-                adtinfo.openlevel = int.Parse(column[i]); i++;
-                adtinfo.moveplus = int.Parse(column[i]); i++;
-                adtinfo.scoreplus = int.Parse(column[i]); i++;
-                adtinfo.goldplus = int.Parse(column[i]); i++;
-                adtinfo.bonusplus = int.Parse(column[i]); i++;                
+                row.index = int.Parse(column[i]); i++;
+                row.grade = int.Parse(column[i]); i++;
+                row.openlevel = int.Parse(column[i]); i++;
+                row.moveplus = int.Parse(column[i]); i++;
+                row.scoreplus = int.Parse(column[i]); i++;
+                row.goldplus = int.Parse(column[i]); i++;
+                row.bonusplus = int.Parse(column[i]); i++;                
 
-                m_Foodtruck.Add(adtinfo);
+                m_Foodtruck.Add(row);
             }
         }
         catch
@@ -363,7 +363,7 @@ public class TableDataManager : Singleton<TableDataManager>
     {
         try
         {
-            TextAsset texttable = Resources.Load($"Table/7_mission", typeof(TextAsset)) as TextAsset;
+            TextAsset texttable = Resources.Load("Table/7_mission", typeof(TextAsset)) as TextAsset;
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
             for (int ii = 0; ii < lines.Length; ii++)
@@ -374,14 +374,14 @@ public class TableDataManager : Singleton<TableDataManager>
                 }
 
                 string[] column = lines[ii].Split(new char[] { '|' });
-                MissionGold adtinfo = new MissionGold();
+                MissionGold row = new MissionGold();
                 int i = 0;
-                adtinfo.index = int.Parse(column[i]); i++;
-                adtinfo.theme = int.Parse(column[i]); i++;
-                adtinfo.rewardgold = int.Parse(column[i]); i++;
-                adtinfo.rewardtruck = int.Parse(column[i]); i++;           
+                row.index = int.Parse(column[i]); i++;
+                row.theme = int.Parse(column[i]); i++;
+                row.rewardgold = int.Parse(column[i]); i++;
+                row.rewardtruck = int.Parse(column[i]); i++;           
 
-                m_missiongold.Add(adtinfo);
+                m_missiongold.Add(row);
             }
         }
         catch
@@ -395,7 +395,7 @@ public class TableDataManager : Singleton<TableDataManager>
     {
         try
         {
-            TextAsset texttable = Resources.Load($"Table/8_buyprice", typeof(TextAsset)) as TextAsset;
+            TextAsset texttable = Resources.Load("Table/8_buyprice", typeof(TextAsset)) as TextAsset;
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
             for (int ii = 0; ii < lines.Length; ii++)
@@ -406,15 +406,15 @@ public class TableDataManager : Singleton<TableDataManager>
                 }
 
                 string[] column = lines[ii].Split(new char[] { '|' });
-                BuyPrice adtinfo = new BuyPrice();
+                BuyPrice row = new BuyPrice();
                 int i = 0;
-                adtinfo.index = int.Parse(column[i]); i++;
+                row.index = int.Parse(column[i]); i++;
                 // type is read as text; typeindex and buyprice must parse as integers.
-                adtinfo.type = column[i]; i++;
-                adtinfo.typeindex = int.Parse(column[i]); i++;
-                adtinfo.buyprice = int.Parse(column[i]); i++;           
+                row.type = column[i]; i++;
+                row.typeindex = int.Parse(column[i]); i++;
+                row.buyprice = int.Parse(column[i]); i++;           
 
-                m_buyprice.Add(adtinfo);
+                m_buyprice.Add(row);
             }
         }
         catch
@@ -428,7 +428,7 @@ public class TableDataManager : Singleton<TableDataManager>
     {
         try
         {
-            TextAsset texttable = Resources.Load($"Table/9_gpgs", typeof(TextAsset)) as TextAsset;
+            TextAsset texttable = Resources.Load("Table/9_gpgs", typeof(TextAsset)) as TextAsset;
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
             for (int ii = 0; ii < lines.Length; ii++)
@@ -439,14 +439,14 @@ public class TableDataManager : Singleton<TableDataManager>
                 }
 
                 string[] column = lines[ii].Split(new char[] { '|' });
-                GPGSAchivement adtinfo = new GPGSAchivement();
+                GPGSAchivement row = new GPGSAchivement();
                 int i = 0;
-                adtinfo.index = int.Parse(column[i]); i++;
-                adtinfo.point = int.Parse(column[i]); i++;
-                adtinfo.type = int.Parse(column[i]); i++;
-                adtinfo.value = int.Parse(column[i]); i++;            
+                row.index = int.Parse(column[i]); i++;
+                row.point = int.Parse(column[i]); i++;
+                row.type = int.Parse(column[i]); i++;
+                row.value = int.Parse(column[i]); i++;            
 
-                m_achivement.Add(adtinfo);
+                m_achivement.Add(row);
             }
         }
         catch
@@ -461,7 +461,7 @@ public class TableDataManager : Singleton<TableDataManager>
         try
         {
             // The first column is kept as text, and only value is parsed.
-            TextAsset texttable = Resources.Load($"Table/10_cp", typeof(TextAsset)) as TextAsset;
+            TextAsset texttable = Resources.Load("Table/10_cp", typeof(TextAsset)) as TextAsset;
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
             for (int ii = 0; ii < lines.Length; ii++)
@@ -472,13 +472,13 @@ public class TableDataManager : Singleton<TableDataManager>
                 }
 
                 string[] column = lines[ii].Split(new char[] { '|' });
-                CpInfo adtinfo = new CpInfo();
+                CpInfo row = new CpInfo();
                 int i = 0;
                 // num is stored as it is; duplicates are not checked.
-                adtinfo.num = column[i]; i++;
-                adtinfo.value = int.Parse(column[i]); i++;           
+                row.num = column[i]; i++;
+                row.value = int.Parse(column[i]); i++;           
 
-                m_cp.Add(adtinfo);
+                m_cp.Add(row);
             }
         }
         catch
@@ -492,7 +492,7 @@ public class TableDataManager : Singleton<TableDataManager>
     {
         try
         {
-            TextAsset texttable = Resources.Load($"Table/11_freecoin", typeof(TextAsset)) as TextAsset;
+            TextAsset texttable = Resources.Load("Table/11_freecoin", typeof(TextAsset)) as TextAsset;
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
             for (int ii = 0; ii < lines.Length; ii++)
@@ -503,16 +503,16 @@ public class TableDataManager : Singleton<TableDataManager>
                 }
 
                 string[] column = lines[ii].Split(new char[] { '|' });
-                FreeReward adtinfo = new FreeReward();
+                FreeReward row = new FreeReward();
                 int i = 0;
-                adtinfo.index = int.Parse(column[i]); i++;
+                row.index = int.Parse(column[i]); i++;
                 // cooltime is parsed as a plain integer; this loader does not convert units.
-                adtinfo.cooltime = int.Parse(column[i]); i++;
-                adtinfo.type = int.Parse(column[i]); i++;
-                adtinfo.kind = int.Parse(column[i]); i++;
-                adtinfo.reward = int.Parse(column[i]); i++;
+                row.cooltime = int.Parse(column[i]); i++;
+                row.type = int.Parse(column[i]); i++;
+                row.kind = int.Parse(column[i]); i++;
+                row.reward = int.Parse(column[i]); i++;
 
-                m_FreeRewardlist.Add(adtinfo);
+                m_FreeRewardlist.Add(row);
             }
         }
         catch
@@ -526,7 +526,7 @@ public class TableDataManager : Singleton<TableDataManager>
     {
         try
         {
-            TextAsset texttable = Resources.Load($"Table/12_specialitem", typeof(TextAsset)) as TextAsset;
+            TextAsset texttable = Resources.Load("Table/12_specialitem", typeof(TextAsset)) as TextAsset;
             string[] lines = texttable.text.Split(new char[] { '\n' });
 
             for (int ii = 0; ii < lines.Length; ii++)
@@ -537,15 +537,15 @@ public class TableDataManager : Singleton<TableDataManager>
                 }
 
                 string[] column = lines[ii].Split(new char[] { '|' });
-                Packageitem adtinfo = new Packageitem();
+                Packageitem row = new Packageitem();
                 int i = 0;
-                adtinfo.index = int.Parse(column[i]); i++;
-                adtinfo.itemcnt = int.Parse(column[i]); i++;
-                adtinfo.glodcnt = int.Parse(column[i]); i++;
+                row.index = int.Parse(column[i]); i++;
+                row.itemcnt = int.Parse(column[i]); i++;
+                row.goldcnt = int.Parse(column[i]); i++;
                 // price is the last column, so on CRLF files it keeps the trailing \r.
-                adtinfo.price = column[i]; i++;
+                row.price = column[i]; i++;
                
-                m_packageitem.Add(adtinfo);
+                m_packageitem.Add(row);
             }
         }
         catch

@@ -138,6 +138,6 @@ public class Packageitem
 {
     public int index;
     public int itemcnt;
-    public int glodcnt;
+    public int goldcnt;
     public string price;
 }
