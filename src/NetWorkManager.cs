@@ -457,9 +457,9 @@ public class NetWorkManager : MonoBehaviour
 
                     for (int i = 0; i < resgetMailList.result.Count; i++)
                     {
-                        int getGlod = int.Parse(resgetMailList.result[i].item);
+                        int getGold = int.Parse(resgetMailList.result[i].item);
                         requestDeleteMail(resgetMailList.result[i].mailId);
-                        GameManager.Instance.m_GameData.MyGold += getGlod;
+                        GameManager.Instance.m_GameData.MyGold += getGold;
                         SecurityPlayerPrefs.SetInt("MyGold", GameManager.Instance.m_GameData.MyGold);
                     }
                 }
