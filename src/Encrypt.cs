@@ -148,8 +148,6 @@ internal static class Encrypt
 
         memoryStream.Close();
 
-		memoryStream.Close();
-
         cryptoStream.Close();
 
         string DecryptedData = System.Text.Encoding.Unicode.GetString(PlainText, 0, DecryptedCount);

@@ -20,7 +20,7 @@ public class TestDataScript : MonoBehaviour {
     /// <summary>
     /// Waits one second and does nothing else.
     /// </summary>
-    IEnumerator ccc()
+    IEnumerator WaitOneSecond()
     {
         yield return new WaitForSeconds(1f);
     }

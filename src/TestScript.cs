@@ -40,6 +40,6 @@ public class TestScript  {
         float resultTime = EndTime - StartTime;
         Debug.Log("걸린 시간 : " + resultTime.ToString());
         // Average loops per simulation; with LoopCnt 25000 and TestCnt 10000 it logs 2.5.
-        Debug.Log("1회당루프횟수 : " + (float)LoopCnt / (float)TestCnt);
+        Debug.Log("1회당루프횟수 : " + (float)LoopCnt / TestCnt);
     }
 }
